@@ -81,6 +81,8 @@ public class GameManager : MonoBehaviour {
        }else{
             Invoke("ReturnPaddleScale",0);
       }
+       // The ball is made before the fireball boost sets it on fire.
+       CreateBall();
        // With the fireball boost, non-block bricks become triggers so the ball passes through
        // them. StartGame clears the flag and ends the effect 10 s after launch.
        if(PlayerPrefs.GetInt("Fireball") == 1){
@@ -93,7 +95,6 @@ public class GameManager : MonoBehaviour {
            PlayerPrefs.SetInt("Limit",0);
            LevelsManager.Instance.LimitLevel += 5;
        }
-       CreateBall();
 
     }
 
@@ -185,11 +186,11 @@ public class GameManager : MonoBehaviour {
     {
             // The key is the level number. The stored value is stars + 1: 0 means locked, 1 means
             // unlocked with no stars, 4 means three stars. Values 0 and 1 are always overwritten
-            // on a win.
+            // on a win, higher ones only by more stars.
             if(PlayerPrefs.GetInt(LevelsManager.Instance.LevelNumber.ToString())==0||PlayerPrefs.GetInt(LevelsManager.Instance.LevelNumber.ToString())==1)
             {
                    PlayerPrefs.SetInt(LevelsManager.Instance.LevelNumber.ToString(),LevelsManager.Instance.GetStarsLevel()+1);
-            }else if(LevelsManager.Instance.GetStarsLevel()>PlayerPrefs.GetInt(LevelsManager.Instance.LevelNumber.ToString()))
+            }else if(LevelsManager.Instance.GetStarsLevel()+1>PlayerPrefs.GetInt(LevelsManager.Instance.LevelNumber.ToString()))
             {
                  PlayerPrefs.SetInt(LevelsManager.Instance.LevelNumber.ToString(),LevelsManager.Instance.GetStarsLevel()+1);
 

@@ -412,8 +412,8 @@ public class UiManager : MonoBehaviour {
         }
         if(Random.RandomRange(0,3) == 0)
         {
-            if (AdManager.Instance != null)
-                AdManager.Instance.ShowVideo();
+            if (UnityAds.Instance != null)
+                UnityAds.Instance.ShowVideo();
         }
         if (SoundManager.Instance != null)
             SoundManager.Instance.PlaySound();
@@ -421,8 +421,8 @@ public class UiManager : MonoBehaviour {
     }
     public void NextLevel()
     {
-        if (AdManager.Instance != null)
-            AdManager.Instance.ShowVideo();
+        if (UnityAds.Instance != null)
+            UnityAds.Instance.ShowVideo();
         if (SoundManager.Instance != null)
             SoundManager.Instance.PlaySound();
         Application.LoadLevel("Game");
