@@ -26,6 +26,8 @@ public class UnityAds : MonoBehaviour {
 
     public void ShowVideo()
     {
+            // No reward hangs on this video: the last rewarded video's callback must not get its result.
+            callbackAds = null;
             if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer)
             {
                 if (Advertisement.IsReady())
@@ -87,7 +89,8 @@ public class UnityAds : MonoBehaviour {
                 Result = false;
                 break;
         }
-        callbackAds(Result);
+        if (callbackAds != null)
+            callbackAds(Result);
     }
 
     public bool IsAdReady()

@@ -52,8 +52,9 @@ namespace UnityEngine
                 Frame();
         }
 
-        /// <summary>One frame: Start, Update, due Invokes and coroutines, LateUpdate, then destroys and a scene load.</summary>
-        public static void Frame()
+        /// <summary>One frame: Start, Update, due Invokes and coroutines, LateUpdate, then destroys and
+        /// a scene load. True when it loaded a scene, whose objects start in the next frame.</summary>
+        public static bool Frame()
         {
             Time.time += Time.deltaTime;
             var later = nextFrame;
@@ -85,6 +86,7 @@ namespace UnityEngine
                 doomed.Remove(d);
                 Kill(d.obj);
             }
+            bool loaded = false;
             if (pendingScene != null)
             {
                 foreach (var o in objects.Where(o => !Root(o).kept).ToList())
@@ -92,8 +94,10 @@ namespace UnityEngine
                 Scene = pendingScene;
                 pendingScene = null;
                 Scenes[Scene]();
+                loaded = true;
             }
             Input.Clear();
+            return loaded;
         }
 
         /// <summary>A touch of two objects: each one's scripts get OnTriggerEnter2D where either
@@ -148,7 +152,7 @@ namespace UnityEngine
         }
 
         /// <summary>As in the engine, an exception thrown by a script is logged and the frame goes on.</summary>
-        internal static void Guard(Action act)
+        public static void Guard(Action act)
         {
             try
             {
