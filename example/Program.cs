@@ -119,6 +119,7 @@ public static class Commands
                 + (b.GetComponent<BallScript>().isFireBall ? " on fire" : ""))));
             lines.Add($"paddle: {game.paddle.transform.localScale.x} x {game.paddle.transform.localScale.y}");
             lines.Add("bonuses: " + string.Join(" ", shown.Where(o => BonusTags.Contains(o.tag)).Select(o => o.tag)));
+            lines.Add("floating: " + string.Join(" ", shown.Select(o => o.GetComponent<TextMesh>()).Where(t => t != null).Select(t => t.text)));
         }
         else
         {
@@ -130,8 +131,8 @@ public static class Commands
         lines.Add("buttons: " + string.Join("  ", shown.Select(o => o.GetComponent<Button>()).Where(b => b != null && b.GetComponent<Level>() == null).Select(b =>
             b.gameObject.name + (b.image.sprite != null ? ":" + b.image.sprite.name : "") + (b.interactable ? "" : "(off)"))));
         lines.Add("open: " + string.Join(" ", Scenes.Closed.Where(o => o && o.activeInHierarchy).Select(o => o.transform.parent.gameObject.name + "." + o.name)));
-        var sound = PlayerLoop.Objects.First(o => o.name == "sound").GetComponent<AudioSource>();
-        lines.Add($"last sound: {sound.clip?.name}  music muted: {PlayerLoop.Objects.First(o => o.name == "music").GetComponent<AudioSource>().mute}");
+        lines.Add("last sound: " + PlayerLoop.Objects.First(o => o.name == "sound").GetComponent<AudioSource>().clip?.name);
+        lines.Add("music muted: " + PlayerLoop.Objects.First(o => o.name == "music").GetComponent<AudioSource>().mute);
         lines.Add("stored: " + string.Join(" ", PlayerPrefs.All.Select(p => $"{p.Key}={p.Value}")));
         return string.Join("\n", lines);
     }
