@@ -59,10 +59,11 @@ public class GameManager : MonoBehaviour {
 
         CurrentGameState = GameState.Start;
         int currentLevel = PlayerPrefs.GetInt("CurrentLevel");
-        // A missing key reads as 0. Storing 1 makes later reads of CurrentLevel start from level
-        // 1.
+        // A missing key reads as 0. Level 1 is played and stored, so later reads of CurrentLevel
+        // start from level 1.
         if (currentLevel == 0)
         {
+            currentLevel = 1;
             PlayerPrefs.SetInt("CurrentLevel", 1);
         }
          LevelsManager.Instance.GetLevel(currentLevel);

@@ -31,8 +31,7 @@ public class LevelsManager : MonoBehaviour
     public void GetLevel(int number)
     {
         LevelNumber = number;
-        // Level 0 is the very first launch, before CurrentLevel was stored. It plays level 1.
-        string[] rows = ReadLevel(number == 0 ? 1 : number);
+        string[] rows = ReadLevel(number);
         string[] head = rows[0].Split(' ');
         LimitLevel = int.Parse(head[0]);
         TargetStar1 = int.Parse(head[1]);

@@ -22,6 +22,9 @@ public class GameTests : Play
         Assert.Equal("limit=3  level=1  score=0  target=30", Seen("texts"));
         Assert.Equal("0:plain 1:plain 2:plain", Seen("bricks"));
         Assert.Equal("1.1 x 0.2", Seen("paddle"));
+        Do("space");
+        ClearBricks();
+        Assert.Equal((3, 2), (Stored("1"), Stored("CurrentLevel")));
     }
 
     [Fact]
