@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Advertisements;
@@ -24,14 +25,14 @@ public class DailyBonus : MonoBehaviour
 	void Start()
     {
 		// Runs before the saved time is read. Marks every claimed day as used and picks the first
-		// unclaimed day as the current reward.
+		// unclaimed day, or none, as the current reward.
 		GetCurrentDailyBonusModel();
 		// On first launch the next time is set to now, so the first reward is ready at once.
 		if (string.IsNullOrEmpty(PlayerPrefs.GetString("bonusday")))
 		{
-			PlayerPrefs.SetString("bonusday", System.DateTime.Now.ToString());
+			PlayerPrefs.SetString("bonusday", System.DateTime.Now.ToString(CultureInfo.InvariantCulture));
 		}
-		_nexTime = System.DateTime.Parse(PlayerPrefs.GetString("bonusday"));
+		_nexTime = System.DateTime.Parse(PlayerPrefs.GetString("bonusday"), CultureInfo.InvariantCulture);
 		if (UnityAds.Instance != null)
 		{
 			_watchVideoButton.gameObject.SetActive(UnityAds.Instance.IsAdReady());
@@ -42,7 +43,7 @@ public class DailyBonus : MonoBehaviour
 	void LateUpdate()
     {
 		CheckDailyBonus();
-		if (_dailyBonus.activeInHierarchy)
+		if (_dailyBonus.activeInHierarchy && UnityAds.Instance != null)
 		{
 			_watchVideoButton.gameObject.SetActive(UnityAds.Instance.IsAdReady());
 		}
@@ -55,7 +56,7 @@ public class DailyBonus : MonoBehaviour
 	/// </summary>
 	void GetCurrentDailyBonusModel()
 	{
-
+		_currentDayBonus = null;
 		for (int i = 0; i < _days.Count; i++)
 		{
 			if (PlayerPrefs.GetInt("day" + (i + 1)) != 1)
@@ -141,8 +142,8 @@ public class DailyBonus : MonoBehaviour
 			_watchVideoButton.interactable = false;
 			// The value is parsed back from the saved string, so the countdown matches what a
 			// later Start will load.
-			PlayerPrefs.SetString("bonusday", System.DateTime.Now.AddHours(24).ToString());
-			_nexTime = System.DateTime.Parse(PlayerPrefs.GetString("bonusday"));
+			PlayerPrefs.SetString("bonusday", System.DateTime.Now.AddHours(24).ToString(CultureInfo.InvariantCulture));
+			_nexTime = System.DateTime.Parse(PlayerPrefs.GetString("bonusday"), CultureInfo.InvariantCulture);
 			// The day must be marked claimed before the rescan, or the same day is picked again.
 			PlayerPrefs.SetInt(_currentDayBonus.Name, 1);
 			_currentDayBonus.SetUsed(true, _currentDayBonus.Name);

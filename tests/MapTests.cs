@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Advertisements;
@@ -26,11 +27,13 @@ public class MapTests : Play
         Do("load Map");
         Assert.DoesNotContain("dailyBonus", Seen("open"));
         Advertisement.Loaded = true;
+        CultureInfo.CurrentCulture = new CultureInfo("en-US");
         Do("load Map");
         Assert.Equal("DailyBonus.dailyBonus", Seen("open"));
         Do("click DailyBonus.WatchVideo");
         Assert.Equal((2, 1), (Stored("Gold"), Stored("day1")));
         Assert.Equal("DailyBonus.dailyBonus Day1.claimed", Seen("open"));
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE"); // the phone's locale changes
         Do("load Map");
         Assert.Equal("", Seen("open"));
         Assert.Contains("timeText=23:59:5", Seen("texts"));
@@ -42,6 +45,7 @@ public class MapTests : Play
         for (int day = 1; day <= 6; day++)
             PlayerPrefs.SetInt("day" + day, 1);
         Do("load Map", "click DailyBonus.WatchVideo");
+        Do("click DailyBonus.WatchVideo"); // once the countdown is over, the last day pays no more
         Assert.Equal(10, Stored("Gold"));
         Assert.False(PlayerLoop.Objects.First(o => o.name == "buttonDailyBonus").activeSelf);
         Assert.DoesNotContain("timeText", Seen("texts"));

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -21,6 +22,7 @@ public abstract class Play : IDisposable
         Advertisement.Outcome = ShowResult.Finished;
         UnityPurchasing.Pays = false;
         PlayerLoop.Errors.Clear();
+        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         Scenes.Boot();
     }
 
