@@ -244,8 +244,11 @@ public class UiManager : MonoBehaviour {
         bool star1Sound = false;
         bool star2Sound = false;
         bool star3Sound = false;
-        for (int i = 0; i <= GameManager.Instance.Score; i += increaseI)
+        for (int i = 0; i < GameManager.Instance.Score + increaseI; i += increaseI)
         {
+            // The last step is the score itself, so a target between two steps is still reached.
+            if (i > GameManager.Instance.Score)
+                i = GameManager.Instance.Score;
             yield return new WaitForSeconds(time);
             _winScore.text = i.ToString();
 

@@ -141,21 +141,21 @@ public class GameTests : Play
     [Fact]
     public void AWinStoresTheBestStarsAndThreeStarsGiveGold()
     {
-        Level(2);
+        Level(3);
         Do("space");
         ClearBricks();
-        Assert.Equal(3, Stored("2"));
-        Level(2);
+        Assert.Equal(3, Stored("3"));
+        Level(3);
         Drop(game => game.BStar);
         Do("space", "paddle Star");
         ClearBricks();
         Do("wait 4");
-        Assert.Equal((4, 3), (Stored("2"), Stored("Gold")));
+        Assert.Equal((4, 3), (Stored("3"), Stored("Gold")));
         Assert.Contains("winStar3", Seen("open"));
-        Level(2);
+        Level(3);
         Do("space");
         ClearBricks();
-        Assert.Equal(4, Stored("2"));
+        Assert.Equal(4, Stored("3"));
     }
 
     [Fact]
