@@ -30,7 +30,7 @@ public class UnityAds : MonoBehaviour {
             callbackAds = null;
             if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer)
             {
-                if (Advertisement.IsReady())
+                if (Advertisement.IsReady("rewardedVideo"))
                 {
                     Advertisement.Show("rewardedVideo", new ShowOptions
                     {
@@ -46,7 +46,7 @@ public class UnityAds : MonoBehaviour {
 
         if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer)
         {
-            if (Advertisement.IsReady())
+            if (Advertisement.IsReady("rewardedVideo"))
             {
                 Advertisement.Show("rewardedVideo", new ShowOptions
                 {

@@ -18,7 +18,6 @@ namespace UnityEngine.Advertisements
         /// <summary>How the next ads end; a test may make them Skipped or Failed.</summary>
         public static ShowResult Outcome = ShowResult.Finished;
 
-        public static bool IsReady() => Loaded;
         public static bool IsReady(string placementId) => Loaded;
 
         public static void Show(string placementId, ShowOptions showOptions) =>
