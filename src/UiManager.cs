@@ -391,7 +391,8 @@ public class UiManager : MonoBehaviour {
     {
         int RetryLevelNumber = PlayerPrefs.GetInt("CurrentLevel");
         RetryLevelNumber--;
-        if (RetryLevelNumber >= 1)
+        // A win at maxLevel leaves CurrentLevel on the level just won.
+        if (RetryLevelNumber >= 1 && LevelsManager.Instance.LevelNumber < GameManager.Instance.maxLevel)
             PlayerPrefs.SetInt("CurrentLevel", RetryLevelNumber);
         AgainLevel();
     }

@@ -170,6 +170,8 @@ public class GameTests : Play
         Do("space");
         ClearBricks();
         Assert.Equal((1, 12, 0), (Stored("13"), Stored("CurrentLevel"), Stored("TargetLevel13")));
+        Do("click UiManager.RetryLevel");
+        Assert.Contains("level=12", Seen("texts"));
     }
 
     [Fact]
