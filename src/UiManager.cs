@@ -238,7 +238,7 @@ public class UiManager : MonoBehaviour {
     {
         _winScore.text = "0";
         yield return new WaitForSeconds(0.5f);
-        int increaseI = (int)Mathf.FloorToInt(GameManager.Instance.Score * 0.03f);
+        int increaseI = Mathf.FloorToInt(GameManager.Instance.Score * 0.03f);
         if (increaseI < 1)
             increaseI = 1;
         bool star1Sound = false;
