@@ -40,9 +40,9 @@ public class UnityAds : MonoBehaviour {
                 return;
             }
     }
-    public void ShowVideo(Action<bool> callbAction)
+    public void ShowVideo(Action<bool> callback)
     {
-        callbackAds = callbAction;
+        callbackAds = callback;
 
         if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer)
         {
