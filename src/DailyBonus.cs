@@ -19,7 +19,7 @@ public class DailyBonus : MonoBehaviour
 	List<DailyModel> _days;
 
 	DailyModel _currentDayBonus;
-	DateTime _nexTime;
+	DateTime _nextTime;
 	bool _showedDailyOnce;
 
 	void Start()
@@ -32,7 +32,7 @@ public class DailyBonus : MonoBehaviour
 		{
 			PlayerPrefs.SetString("bonusday", System.DateTime.Now.ToString(CultureInfo.InvariantCulture));
 		}
-		_nexTime = System.DateTime.Parse(PlayerPrefs.GetString("bonusday"), CultureInfo.InvariantCulture);
+		_nextTime = System.DateTime.Parse(PlayerPrefs.GetString("bonusday"), CultureInfo.InvariantCulture);
 		if (UnityAds.Instance != null)
 		{
 			_watchVideoButton.gameObject.SetActive(UnityAds.Instance.IsAdReady());
@@ -86,18 +86,18 @@ public class DailyBonus : MonoBehaviour
 
 	void CheckDailyBonus()
 	{
-		if (System.DateTime.Now < _nexTime)
+		if (System.DateTime.Now < _nextTime)
 		{
-			System.TimeSpan diff = _nexTime.Subtract(System.DateTime.Now);
+			System.TimeSpan diff = _nextTime.Subtract(System.DateTime.Now);
 			if (diff.Days > 0)
 				_timeText.text = new DateTime(diff.Ticks).ToString("dd:HH:mm:ss");
 			else
 				_timeText.text = new DateTime(diff.Ticks).ToString("HH:mm:ss");
 			_watchVideoButton.interactable = false;
 		}
-		else if (System.DateTime.Now.Date >= _nexTime.Date)
+		else if (System.DateTime.Now.Date >= _nextTime.Date)
 		{
-			_timeText.text = string.Format("Get Bonus Now!");
+			_timeText.text = "Get Bonus Now!";
 			// The panel opens by itself only once per ready period. The flag is reset after a
 			// reward.
 			if (!_showedDailyOnce && UnityAds.Instance && UnityAds.Instance.IsAdReady())
@@ -143,7 +143,7 @@ public class DailyBonus : MonoBehaviour
 			// The value is parsed back from the saved string, so the countdown matches what a
 			// later Start will load.
 			PlayerPrefs.SetString("bonusday", System.DateTime.Now.AddHours(24).ToString(CultureInfo.InvariantCulture));
-			_nexTime = System.DateTime.Parse(PlayerPrefs.GetString("bonusday"), CultureInfo.InvariantCulture);
+			_nextTime = System.DateTime.Parse(PlayerPrefs.GetString("bonusday"), CultureInfo.InvariantCulture);
 			// The day must be marked claimed before the rescan, or the same day is picked again.
 			PlayerPrefs.SetInt(_currentDayBonus.Name, 1);
 			_currentDayBonus.SetUsed(true, _currentDayBonus.Name);
