@@ -129,9 +129,9 @@ public class GameManager : MonoBehaviour {
                 // all balls are removed and the level is lost.
                 if(LevelsManager.Instance.LimitLevel < 0){
                     GameObject[] removeBalls = GameObject.FindGameObjectsWithTag("Ball");
-                    foreach (var fireball in removeBalls)
+                    foreach (var removeBall in removeBalls)
                     {
-                        Destroy(fireball);
+                        Destroy(removeBall);
                     }
                     CurrentGameState = GameState.Lose;
                 }
@@ -290,9 +290,9 @@ public class GameManager : MonoBehaviour {
                 // the reference is looked up again.
                 if(ball !=null){
                 CountBalls++;
-                var parBall = Instantiate(ball,col.transform.position, Quaternion.identity);
-                parBall.GetComponent<BallScript>().MoveFireBehindBall();
-                parBall.GetComponent<BallScript>().StartBall();
+                var extraBall = Instantiate(ball,col.transform.position, Quaternion.identity);
+                extraBall.GetComponent<BallScript>().MoveFireBehindBall();
+                extraBall.GetComponent<BallScript>().StartBall();
                 Physics2D.IgnoreLayerCollision(LayerMask.NameToLayer("Ball"), LayerMask.NameToLayer("Ball"), true);
                 
             }else{
@@ -422,9 +422,9 @@ public class GameManager : MonoBehaviour {
         // Called after a lost ball. It removes all balls, puts a fresh one on the paddle, ends
         // fire and waits for a tap.
         GameObject[] removeBalls = GameObject.FindGameObjectsWithTag("Ball");
-        foreach (var fireball in removeBalls)
+        foreach (var removeBall in removeBalls)
         {
-            Destroy(fireball);
+            Destroy(removeBall);
         }
 
         CreateBall();
