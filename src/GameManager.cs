@@ -208,7 +208,7 @@ public class GameManager : MonoBehaviour {
         {
             // The target for the next level is computed only the first time, while the stored
             // value is 0.
-            if (PlayerPrefs.GetInt("TargetLevel" + (LevelsManager.Instance.LevelNumber + 1)).ToString() == "0")
+            if (PlayerPrefs.GetInt("TargetLevel" + (LevelsManager.Instance.LevelNumber + 1)) == 0)
             {
                 int target = LevelsManager.Instance.GetDataLevel(LevelsManager.Instance.LevelNumber + 1);
                 PlayerPrefs.SetInt("TargetLevel" + (LevelsManager.Instance.LevelNumber + 1), target);
@@ -504,9 +504,9 @@ public class GameManager : MonoBehaviour {
         }else if(Random.RandomRange(0,28) == 0){
               Instantiate(BSuperStar,pos,Quaternion.identity);
         }else if(Random.RandomRange(0,160) == 0){
-             Instantiate(BScale,new Vector3(pos.x,pos.y,pos.z),Quaternion.identity);  
+             Instantiate(BScale,pos,Quaternion.identity);  
         }else if(Random.RandomRange(0,200) == 0){
-             Instantiate(BSrink,new Vector3(pos.x,pos.y,pos.z),Quaternion.identity);    
+             Instantiate(BSrink,pos,Quaternion.identity);    
         }else if(Random.RandomRange(0,120) == 0 ){
             // The fireball drop is skipped while the tracked ball is already on fire, but its roll
             // still blocks the rolls after it.
@@ -514,10 +514,10 @@ public class GameManager : MonoBehaviour {
                  ball = GameObject.FindGameObjectWithTag("Ball");
              }
             if(ball !=null && ball.GetComponent<BallScript>().isFireBall == false){
-                   Instantiate(BFireball,new Vector3(pos.x,pos.y,pos.z),Quaternion.identity);
+                   Instantiate(BFireball,pos,Quaternion.identity);
             }
         }else if(Random.RandomRange(0,100) == 0){
-                 Instantiate(BLive,new Vector3(pos.x,pos.y,pos.z),Quaternion.identity);
+                 Instantiate(BLive,pos,Quaternion.identity);
         }
 
     }
@@ -529,16 +529,16 @@ public class GameManager : MonoBehaviour {
                  ball = GameObject.FindGameObjectWithTag("Ball");
             }
             if(ball !=null && ball.GetComponent<BallScript>().isFireBall == false){
-                   Instantiate(BFireball,new Vector3(pos.x,pos.y,pos.z),Quaternion.identity);
+                   Instantiate(BFireball,pos,Quaternion.identity);
             }
         }
         else if(Random.RandomRange(0,180) == 0){
-             Instantiate(BScale,new Vector3(pos.x,pos.y,pos.z),Quaternion.identity);
+             Instantiate(BScale,pos,Quaternion.identity);
              
         }else if(Random.RandomRange(0,240) == 0){
-             Instantiate(BSrink,new Vector3(pos.x,pos.y,pos.z),Quaternion.identity);
+             Instantiate(BSrink,pos,Quaternion.identity);
         }else if(Random.RandomRange(0,40) == 0){
-                 Instantiate(BLive,new Vector3(pos.x,pos.y,pos.z),Quaternion.identity);
+                 Instantiate(BLive,pos,Quaternion.identity);
         }else if(Random.RandomRange(0,10) == 0){
             Instantiate(BStar,pos,Quaternion.identity); 
         }else if(Random.RandomRange(0,14) == 0){
@@ -552,16 +552,16 @@ public class GameManager : MonoBehaviour {
                  ball = GameObject.FindGameObjectWithTag("Ball");
              }
             if(ball !=null && ball.GetComponent<BallScript>().isFireBall == false){
-                   Instantiate(BFireball,new Vector3(pos.x,pos.y,pos.z),Quaternion.identity);
+                   Instantiate(BFireball,pos,Quaternion.identity);
             }
         }
         else if(Random.RandomRange(0,90) == 0){
-             Instantiate(BScale,new Vector3(pos.x,pos.y,pos.z),Quaternion.identity);
+             Instantiate(BScale,pos,Quaternion.identity);
              
         }else if(Random.RandomRange(0,240) == 0){
-             Instantiate(BSrink,new Vector3(pos.x,pos.y,pos.z),Quaternion.identity);
+             Instantiate(BSrink,pos,Quaternion.identity);
         }else if(Random.RandomRange(0,60) == 0){
-                 Instantiate(BLive,new Vector3(pos.x,pos.y,pos.z),Quaternion.identity);
+                 Instantiate(BLive,pos,Quaternion.identity);
         }else if(Random.RandomRange(0,12) == 0){
             Instantiate(BStar,pos,Quaternion.identity); 
         }else if(Random.RandomRange(0,18) == 0){
